@@ -11,7 +11,7 @@ public class LevelTimerBehaviour : MonoBehaviour
     public void SetTimer(float time)
     {
         int minutes = (int)(time / 60f);
-        float seconds = (time - minutes*60);
+        int seconds = (int)(time - minutes*60);
 
         timerText.text = $"{minutes}:{seconds:00}";
     }

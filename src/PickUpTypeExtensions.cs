@@ -60,7 +60,7 @@ public static class PickUpTypeExtensions
     /// <summary>
     /// Any unlisted request type falls back to the resource list.
     /// </summary>
-    public static List<PickUpType> GetPickUpsOfType(RequestType rt)
+    public static List<PickUpType> GetPickUpsOfType(this RequestType rt)
     {
         switch (rt)
         {

@@ -52,7 +52,7 @@ namespace UnityEngine
     /// </summary>
     public class Animator : Behaviour
     {
-        public const string DefaultState = "Idle";
+        private const string DefaultState = "Idle";
         [NonSerialized] private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         [NonSerialized] private string played;
         [NonSerialized] private float playedUntil;

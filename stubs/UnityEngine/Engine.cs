@@ -108,7 +108,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Input.NextFrame();
-            foreach (var script in Scripts().Where(s => !s.started))
+            foreach (var script in Scripts().Where(s => !s.started && s.gameObject.activeInHierarchy))
             {
                 script.started = true;
                 Send(script, "Start");

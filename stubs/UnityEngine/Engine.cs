@@ -189,6 +189,7 @@ namespace UnityEngine
         private static void Triggers()
         {
             var colliders = Active().SelectMany(g => g.components.OfType<SphereCollider>()).Where(c => c.enabled).ToList();
+            var bodies = colliders.Select(c => c.GetComponentInParent<Rigidbody>()).ToList();
             var now = new HashSet<(SphereCollider, SphereCollider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -196,7 +197,7 @@ namespace UnityEngine
                 {
                     SphereCollider a = colliders[i], b = colliders[j];
                     if ((a.isTrigger || b.isTrigger)
-                        && !ReferenceEquals(a.GetComponentInParent<Rigidbody>(), b.GetComponentInParent<Rigidbody>())
+                        && !ReferenceEquals(bodies[i], bodies[j])
                         && Vector3.Distance(a.transform.position, b.transform.position) <= a.radius + b.radius)
                         now.Add((a, b));
                 }

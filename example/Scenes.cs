@@ -13,15 +13,6 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-    /// <summary>
-    /// Stations stand on a ring of radius 10, one every 36 degrees in this order, starting on +x.
-    /// </summary>
-    public static readonly PickUpType[] StationOrder =
-    {
-        PickUpType.Wood, PickUpType.Iron, PickUpType.Oil, PickUpType.Stone, PickUpType.Water,
-        PickUpType.RareEarth, PickUpType.Fuel, PickUpType.Steel, PickUpType.Electronics, PickUpType.Trash
-    };
-
     public static void Register()
     {
         PlayerLoop.RegisterScene(0, Menu);
@@ -106,17 +97,18 @@ public static class Scenes
         }
         Set(target, "_boosters", boosters.ToArray());
 
+        // Stations stand on a ring of radius 10, one every 36 degrees from +x, in slot order.
         var stationMaterials = new[] { Mat("StationIdle"), Mat("StationProducing"), Mat("StationActive") };
-        Station(PickUpType.Wood, stationMaterials);
-        Station(PickUpType.Iron, stationMaterials);
-        Station(PickUpType.Oil, stationMaterials);
-        Station(PickUpType.Stone, stationMaterials);
-        Station(PickUpType.Water, stationMaterials);
-        Station(PickUpType.RareEarth, stationMaterials);
-        Station(PickUpType.Fuel, stationMaterials, PickUpType.Oil);
-        Station(PickUpType.Steel, stationMaterials, PickUpType.Iron, PickUpType.Stone);
-        Station(PickUpType.Electronics, stationMaterials, PickUpType.RareEarth, PickUpType.Steel);
-        var trash = Station(PickUpType.Trash, stationMaterials);
+        Station(PickUpType.Wood, 0, stationMaterials);
+        Station(PickUpType.Iron, 1, stationMaterials);
+        Station(PickUpType.Oil, 2, stationMaterials);
+        Station(PickUpType.Stone, 3, stationMaterials);
+        Station(PickUpType.Water, 4, stationMaterials);
+        Station(PickUpType.RareEarth, 5, stationMaterials);
+        Station(PickUpType.Fuel, 6, stationMaterials, PickUpType.Oil);
+        Station(PickUpType.Steel, 7, stationMaterials, PickUpType.Iron, PickUpType.Stone);
+        Station(PickUpType.Electronics, 8, stationMaterials, PickUpType.RareEarth, PickUpType.Steel);
+        var trash = Station(PickUpType.Trash, 9, stationMaterials);
         Set(trash, "_clickOnly", true);
         Set(trash, "_speedupTime", 1f);
         Set(trash, "productionTime", 3f);
@@ -176,9 +168,9 @@ public static class Scenes
     /// <summary>
     /// A source when it has no inputs; its output appears 1.5 above it, out of a player's reach.
     /// </summary>
-    private static LocationBehaviour Station(PickUpType output, Material[] materials, params PickUpType[] input)
+    private static LocationBehaviour Station(PickUpType output, int slot, Material[] materials, params PickUpType[] input)
     {
-        var station = Make(output + "Station", null, Ring(10, Array.IndexOf(StationOrder, output) * 36));
+        var station = Make(output + "Station", null, Ring(10, slot * 36));
         station.AddComponent<MeshRenderer>();
         Sphere(station, 1, false);
         var marker = Make("Output", station.transform, Vector3.up * 1.5f);

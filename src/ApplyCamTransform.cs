@@ -54,7 +54,7 @@ public class ApplyCamTransform : MonoBehaviour
         var delta = _playerReference.position - _centerReference.position;
         // Flattening to the horizontal plane keeps height set by _height alone.
         delta = new Vector3(delta.x, 0, delta.z);
-        _targetPosition = (delta.normalized * _radius) + Vector3.up*_height;
+        _targetPosition = _centerReference.position + (delta.normalized * _radius) + Vector3.up*_height;
         
         // Scaling by 60 × deltaTime keeps the smoothing rate near _lerp per frame at 60 fps across
         // frame rates.

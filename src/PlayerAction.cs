@@ -68,6 +68,7 @@ public class PlayerAction : MonoBehaviour
         else
         {
             tar = "None";
+            targetList.Clear();
         }
     }
 

@@ -129,18 +129,17 @@ public class TargetController : MonoBehaviour, IInteractable
         // frame.
         _lerp += Time.deltaTime / _launchTime;
 
-        // Both flags are cleared before the callback, so the callback may call Launch or Reset and
-        // have its new state kept.
+        // The rocket is put on the anchor it was heading for, then both flags are cleared before the
+        // callback, so the callback may call Launch or Reset and have its new state kept.
         if (_lerp > 1.0f)
         {
+            transform.position = _fly ? _endPosition.position : _startPosition.position;
             _fly = false;
             _land = false;
 
             _callback();
         }
         
-        // On the frame that ends the move both flags are already false, so the last position set
-        // is from the frame before, a little short of the target.
         if (_fly)
         {
             transform.position = Vector3.Lerp(_startPosition.position, _endPosition.position, _lerp);

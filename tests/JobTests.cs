@@ -258,6 +258,11 @@ public class JobTests
         var camera = Game.FindAll<ApplyCamTransform>()[0].transform;
         Assert.Equal((18f, Polar(player.position).degrees), Polar(camera.position), new Near());
         Assert.Equal(10f, camera.position.y, 3);
+
+        var center = Game.Find("Center").transform;
+        center.position = new Vector3(30, 0, 0);
+        Game.Run("wait 2");
+        Assert.Equal((18f, Polar(player.position - center.position).degrees), Polar(camera.position - center.position), new Near());
     }
 
     [Fact]

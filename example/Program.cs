@@ -13,14 +13,21 @@ public static class Program
     public static void Main(string[] args)
     {
         Scenes.Register();
-        SceneManager.LoadScene(args.Length > 0 ? int.Parse(args[0]) : 0);
-        // The frame that loads the scene, then the scene's first frame.
-        PlayerLoop.RunFrame();
-        PlayerLoop.RunFrame();
+        Load(args.Length > 0 ? int.Parse(args[0]) : 0);
 
         string line;
         while ((line = Console.ReadLine()) != null)
             Run(line);
+    }
+
+    /// <summary>
+    /// The frame that loads the scene, then the scene's first frame.
+    /// </summary>
+    public static void Load(int buildIndex)
+    {
+        SceneManager.LoadScene(buildIndex);
+        PlayerLoop.RunFrame();
+        PlayerLoop.RunFrame();
     }
 
     /// <summary>

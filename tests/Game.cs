@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Drives the example's scenes as the host does: typed commands, frames, and a look at the objects.
@@ -28,9 +27,7 @@ static class Game
         }
         for (int pad = 1; pad <= 4; pad++)
             Run($"axis Horizontal_{pad} 0", $"axis Vertical_{pad} 0");
-        SceneManager.LoadScene(scene);
-        PlayerLoop.RunFrame();
-        PlayerLoop.RunFrame();
+        Program.Load(scene);
     }
 
     public static void Run(params string[] commands)

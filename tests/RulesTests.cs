@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DefaultNamespace;
-using UnityEngine;
 using Xunit;
 
 // The scripts keep static state (GameInfo, PickUpFactory, the engine's scene), so tests run one at a time.
@@ -70,14 +69,10 @@ public class RulesTests
     [Fact]
     public void MatDatabase_GivesEachTypeItsPreviewMaterial()
     {
-        var database = new MatDatabase();
+        Game.Load(1);
+        var database = Game.Field<MatDatabase>(UnityEngine.Object.FindObjectOfType<GameManager>(), "materialDatabase");
         foreach (PickUpType type in Enum.GetValues(typeof(PickUpType)))
-        {
-            var field = char.ToLower(type.ToString()[0]) + type.ToString().Substring(1) + "Preview";
-            var material = new Material { name = field };
-            typeof(MatDatabase).GetField(field).SetValue(database, material);
-            Assert.Same(material, database.GetMaterialForPickUp(type));
-        }
+            Assert.Equal(type + "Preview", database.GetMaterialForPickUp(type).name);
         Assert.Throws<ArgumentOutOfRangeException>(() => database.GetMaterialForPickUp((PickUpType)10));
     }
 }

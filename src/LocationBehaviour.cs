@@ -133,15 +133,15 @@ public class LocationBehaviour : MonoBehaviour, IInteractable
         // Counts each input type, e.g. [Ore, Ore, Gas] needs two Ore and one Gas in the inventory.
         Dictionary<PickUpType, int> requirements = new Dictionary<PickUpType, int>();
         
-        foreach (var input in input)
+        foreach (var type in input)
         {
-            if (requirements.ContainsKey(input))
+            if (requirements.ContainsKey(type))
             {
-                requirements[input] += 1;
+                requirements[type] += 1;
             }
             else
             {
-                requirements.Add(input, 1);
+                requirements.Add(type, 1);
             }
         }
         

@@ -20,20 +20,20 @@ public class PlayerMenuJoin : MonoBehaviour
     /// Joins are capped at four; the new player starts on colour 0 and is then moved to the next
     /// free colour.
     /// </summary>
-    private void AddPlayer(int _gamePadId)
+    private void AddPlayer(int gamePadId)
     {
         if(_playerInfo.Count >= 4)
             return;
         
-        var progress = Instantiate(_playerJoinIcon, transform);
-        var info = progress.GetComponent<PlayerGamepadInfo>();
-        info.GamePadId = _gamePadId;
+        var icon = Instantiate(_playerJoinIcon, transform);
+        var info = icon.GetComponent<PlayerGamepadInfo>();
+        info.GamePadId = gamePadId;
         info.PlayerId = _playerInfo.Count;
         info.ColorId = 0;
         info.Material = PlayerMaterials[0];
         info.Player.SetMaterial(PlayerMaterials[0]);
         
-        _playerInfo.Add(progress.GetComponent<PlayerGamepadInfo>());
+        _playerInfo.Add(icon.GetComponent<PlayerGamepadInfo>());
         NextMaterial(_playerInfo.Count - 1);
         ReOrderIcons();
     }

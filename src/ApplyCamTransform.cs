@@ -35,13 +35,13 @@ public class ApplyCamTransform : MonoBehaviour
                 break;
             case PlayerSet.TwoPlayer:
                 // Two players split the screen left and right; playerId 0 is left, 1 is right.
-                _camera.rect = new Rect((float)playerId/2.0f, 0.0f, 0.5f, 1.0f);
+                _camera.rect = new Rect(playerId/2.0f, 0.0f, 0.5f, 1.0f);
                 break;
             case PlayerSet.ThreePlayer:
             case PlayerSet.FourPlayer:
                 // Quadrants: id 0 top-left, 1 top-right, 2 bottom-left, 3 bottom-right; with three
                 // players one quadrant is left empty.
-                _camera.rect = new Rect((float)(playerId%2)/2.0f, (((playerId/2)/2.0f)-0.5f)*-1, 0.5f, 0.5f);
+                _camera.rect = new Rect((playerId%2)/2.0f, (((playerId/2)/2.0f)-0.5f)*-1, 0.5f, 0.5f);
                 break;
         }
         _playerReference = playerReference;

@@ -33,7 +33,7 @@ public class PlayerMenuJoin : MonoBehaviour
         info.Material = PlayerMaterials[0];
         info.Player.SetMaterial(PlayerMaterials[0]);
         
-        _playerInfo.Add(icon.GetComponent<PlayerGamepadInfo>());
+        _playerInfo.Add(info);
         NextMaterial(_playerInfo.Count - 1);
         ReOrderIcons();
     }

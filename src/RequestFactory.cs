@@ -9,13 +9,12 @@ public static class RequestFactory
         // The upper bound is exclusive: difficulty 1 with 2 players gives 1 to 3 items.
         var count = UnityEngine.Random.Range(1, (difficulty+1)*(numberOfPlayers));
         var pickups = type.GetPickUpsOfType();
-        float timer;
         for (int i = 0; i < count; i++)
         {
             items.Add(pickups[UnityEngine.Random.Range(0, pickups.Count)]);
         }
 
-        timer = -1.0f;
+        float timer = -1.0f;
         if (isTimed)
         {
             // Time per item shrinks with difficulty and player count; the clamp keeps the total

@@ -30,12 +30,11 @@ public class RoketLaunchPC : MonoBehaviour
 		// A child tagged Booster is used as the booster if one exists; otherwise the first
 		// particle system found.
 		_booster = GetComponentInChildren<ParticleSystem>();
-		var p = gameObject.GetComponentsInChildren<ParticleSystem>();
-		foreach (var t in p)
+		foreach (var particles in gameObject.GetComponentsInChildren<ParticleSystem>())
 		{
-			if (t.tag == "Booster")
+			if (particles.tag == "Booster")
 			{
-				_booster = t.GetComponent<ParticleSystem>();
+				_booster = particles;
 			}
 		}
 		childTag = _booster.gameObject.tag;
